@@ -24,7 +24,7 @@ namespace ExcelTekstKonverter
                         using (ExcelPackage ep = new ExcelPackage(fi))
                         {
                             ExcelWorksheet ws = ep.Workbook.Worksheets.Add("Produser");
-                            StreamReader sr = new StreamReader(args[0]);
+                            using StreamReader sr = new StreamReader(args[0]);
                             String s = sr.ReadLine();
                             // EPPlus cell indices are 1-based, so rows and columns start at 1.
                             for (int i = 1; s != null;i++)
@@ -63,8 +63,11 @@ namespace ExcelTekstKonverter
                             ep.Save();
                         }
                     }
-                    catch (Exception)
-                    { }
+                    catch (Exception e)
+                    {
+                        Console.Error.WriteLine(e.Message);
+                        Environment.ExitCode = 1;
+                    }
                 }
             }
         }

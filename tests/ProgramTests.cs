@@ -64,5 +64,14 @@ namespace ExcelTekstKonverter.Tests
             Run(Input, Output, "extra");
             Assert.Equal("old", Read());
         }
+
+        [Fact]
+        public void OutputThatCannotBeWrittenFails()
+        {
+            File.WriteAllText(Input, "a");
+            Run(Input, Path.Combine(dir, "missing", "out.xlsx"));
+            Assert.Equal(1, Environment.ExitCode);
+            Environment.ExitCode = 0;
+        }
     }
 }
